@@ -22,7 +22,7 @@ public class LevelSelectPanel : MonoBehaviour
         It = this;
         AllMapData.It.Init(GamePanel.gameType);
         // In 认知 mode progress is saved and starts at level 1; otherwise every map is unlocked.
-        if (GamePanel.gameType == Enums.GameType.认知)//认知
+        if (GamePanel.gameType == GamePanel.GameType.Normal)//认知
         {
             CurrentUnLockMaxLevel = PlayerPrefs.GetInt("CurrentUnLockMaxLevel", 1);
         }
