@@ -39,6 +39,11 @@ namespace UnityEngine
 
         public static bool Quitting { get; internal set; }
 
+        /// <summary>
+        /// Called at the end of each frame, for a test to watch what a gesture shows on its way.
+        /// </summary>
+        public static Action AfterFrame;
+
         public static void Print(string line)
         {
             lock (Lines)
@@ -72,6 +77,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.running.Clear();
             Lines.Clear();
             pendingScene = null;
+            AfterFrame = null;
             Quitting = false;
             Time.now = 0;
             PersistentDataPath = persistentDataPath;
@@ -239,7 +245,7 @@ namespace UnityEngine
             Input.mouseDown = false;
             Input.key = KeyCode.None;
             Try(input);
-            FingersScript.Tick();
+            Try(FingersScript.Tick);
 
             List<MonoBehaviour> behaviours = Hierarchy(true).SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(b => b.awoken).ToList();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
@@ -292,6 +298,7 @@ namespace UnityEngine
                 Try(() => Load(scene));
             }
 
+            AfterFrame?.Invoke();
             if (clock != null)
             {
                 int ahead = (int)(Time.frameCount * 1000.0 / 60 - clock.ElapsedMilliseconds);
@@ -385,17 +392,18 @@ namespace UnityEngine
                 switch (words[0])
                 {
                     case "click":
-                        Gesture(words[1], null, 0, 0);
+                        Gesture(Find(words[1]), Vector2.zero, 0, 0);
                         break;
                     case "swipe":
                         var ways = new Dictionary<string, Vector2> { ["up"] = new Vector2(0, 200), ["down"] = new Vector2(0, -200), ["left"] = new Vector2(-200, 0), ["right"] = new Vector2(200, 0) };
-                        Gesture(words[1], ways[words[2]], 0, 0.1f);
+                        Gesture(Find(words[1]), ways[words[2]], 0, 0.1f);
                         break;
                     case "drag":
+                        GameObject from = Find(words[1]);
                         GameObject to = Find(words[2]);
-                        if (to)
+                        if (from && to)
                         {
-                            Gesture(words[1], to.transform.position, 0.7f, 0.3f);
+                            Gesture(from, to.transform.position - from.transform.position, 0.7f, 0.3f);
                         }
                         break;
                     case "set":
@@ -447,18 +455,17 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The pointer goes down on the object, stays still for the hold, moves to the end over the
+        /// The pointer goes down on the object, stays still for the hold, moves that way over the
         /// move time, and goes up; where it went up where it went down, that is a click.
         /// </summary>
-        static void Gesture(string name, Vector2? end, float hold, float move)
+        static void Gesture(GameObject target, Vector2 way, float hold, float move)
         {
-            GameObject target = Find(name);
             if (!target)
             {
                 return;
             }
             Vector2 start = target.transform.position;
-            Vector2 last = end ?? start;
+            Vector2 last = start + way;
             Frame(() =>
             {
                 Input.mouseDown = true;
@@ -470,7 +477,7 @@ namespace UnityEngine
             int steps = (int)Math.Round(move / FrameTime);
             for (int i = 1; i <= steps; i++)
             {
-                Vector2 at = start + new Vector2(last.x - start.x, last.y - start.y) * ((float)i / steps);
+                Vector2 at = start + way * ((float)i / steps);
                 Frame(() => FingersScript.Move(at));
             }
             Frame(() =>
