@@ -56,7 +56,7 @@ namespace DigitalRubyShared
 
         public int MaximumNumberOfTouchesToTrack { get; set; } = 1;
 
-        internal float Distance => Math.Max(Math.Abs(FocusX - StartFocusX), Math.Abs(FocusY - StartFocusY));
+        internal float Distance => (float)Math.Sqrt((FocusX - StartFocusX) * (FocusX - StartFocusX) + (FocusY - StartFocusY) * (FocusY - StartFocusY));
 
         /// <summary>
         /// Back to Possible, ignoring the rest of this pointer's way.

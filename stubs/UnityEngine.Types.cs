@@ -28,8 +28,6 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-
-        public override string ToString() => "(" + x + ", " + y + ")";
     }
 
     public struct Vector3
@@ -58,8 +56,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
-        public override string ToString() => "(" + x + ", " + y + ", " + z + ")";
     }
 
     /// <summary>
@@ -81,8 +77,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Min(float a, float b) => Math.Min(a, b);
-
         public static int Min(int a, int b) => Math.Min(a, b);
     }
 
@@ -108,9 +102,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return
+        Escape
     }
 
     public static class Input
