@@ -85,10 +85,7 @@ namespace UnityEngine
 
         public static void Load(string sceneName)
         {
-            if (!scenes.ContainsKey(sceneName))
-            {
-                throw new ArgumentException("No scene is registered as " + sceneName);
-            }
+            Check(sceneName);
             foreach (GameObject go in objects.Where(o => !o.transform.root.gameObject.kept))
             {
                 go.destroyed = true;
@@ -112,11 +109,16 @@ namespace UnityEngine
 
         internal static void LoadScene(string sceneName)
         {
+            Check(sceneName);
+            pendingScene = sceneName;
+        }
+
+        static void Check(string sceneName)
+        {
             if (!scenes.ContainsKey(sceneName))
             {
                 throw new ArgumentException("No scene is registered as " + sceneName);
             }
-            pendingScene = sceneName;
         }
 
         internal static void Register(GameObject go) => objects.Add(go);
