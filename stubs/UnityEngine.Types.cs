@@ -269,7 +269,7 @@ namespace UnityEngine
 
     public class AndroidJavaObject
     {
-        readonly string javaName;
+        internal readonly string javaName;
 
         internal AndroidJavaObject(string javaName)
         {
@@ -284,14 +284,11 @@ namespace UnityEngine
 
     public sealed class AndroidJavaClass : AndroidJavaObject
     {
-        readonly string className;
-
         public AndroidJavaClass(string className) : base(className)
         {
-            this.className = className;
         }
 
-        public T GetStatic<T>(string fieldName) where T : AndroidJavaObject => (T)new AndroidJavaObject(className + "." + fieldName);
+        public T GetStatic<T>(string fieldName) where T : AndroidJavaObject => (T)new AndroidJavaObject(javaName + "." + fieldName);
     }
 }
 
