@@ -60,12 +60,12 @@ public static class GameStart
         guide.gameObject.SetActive(false);
         game.GuideManager = guide;
 
-        game.pauseBtnsPanel = Make("pauseBtnsPanel", game.transform, 0, 0, 1080, 1920).transform;
+        game.pauseBtnsPanel = MakeImage("pauseBtnsPanel", game.transform, 0, 0, 1080, 1920, true).transform;
         game.backSelectLevelBtn = MakeButton("backSelectLevelBtn", game.pauseBtnsPanel, 0, 200);
         game.rePlayBtn = MakeButton("rePlayBtn", game.pauseBtnsPanel, 0, 0);
         game.continueBtn = MakeButton("continueBtn", game.pauseBtnsPanel, 0, -200);
 
-        var over = Make("GameOverPanel", game.transform, 0, 0, 1080, 1920).AddComponent<GameOverPanel>();
+        var over = MakeImage("GameOverPanel", game.transform, 0, 0, 1080, 1920, true).gameObject.AddComponent<GameOverPanel>();
         over.AnimTarget = Make("AnimTarget", over.transform, 0, 0, 1080, 1920).transform;
         over.CG = Make("CG", over.AnimTarget, 0, 0, 1080, 1920).AddComponent<CanvasGroup>();
         over.OverT = MakeText("OverT", over.CG.transform, 0, 400);

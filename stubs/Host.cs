@@ -30,7 +30,7 @@ namespace UnityEngine
         static GameObject pressed;
         static Vector2 pressPosition;
 
-        public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
+        public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
 
         /// <summary>
         /// Every line printed so far, for a test to read.
@@ -457,8 +457,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The pointer goes down on the object, stays still for the hold, moves that way over the
-        /// move time, and goes up; where it went up where it went down, that is a click.
+        /// The pointer goes down on the object's centre, stays still for the hold, moves that way
+        /// over the move time, and goes up; where it went up where it went down, that is a click on
+        /// the topmost raycast target there, handled by it or the first parent with a handler.
         /// </summary>
         static void Gesture(GameObject target, Vector2 way, float hold, float move)
         {
@@ -471,7 +472,9 @@ namespace UnityEngine
             Frame(() =>
             {
                 Input.mouseDown = true;
-                pressed = target;
+                var hits = new List<RaycastResult>();
+                EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = start }, hits);
+                pressed = hits.Count > 0 ? hits[0].gameObject : null;
                 pressPosition = start;
                 FingersScript.Down(start);
             });
@@ -485,7 +488,7 @@ namespace UnityEngine
             Frame(() =>
             {
                 FingersScript.Up();
-                if (Math.Abs(last.x - pressPosition.x) + Math.Abs(last.y - pressPosition.y) < 10)
+                if (pressed && Math.Abs(last.x - pressPosition.x) + Math.Abs(last.y - pressPosition.y) < 10)
                 {
                     for (Transform t = pressed.transform; t != null; t = t.parent)
                     {

@@ -128,8 +128,9 @@ public class BoardTests : Play
         Do("wait 1", "click pauseBtn", "wait 1");
         Assert.Equal(0, GamePanel.It.pauseBtnsPanel.localPosition.y, 2);
         string paused = GamePanel.It.TimeT.text;
-        Do("wait 1");
+        Do("click " + CellName(3, 1), "wait 1");
         Assert.Equal(paused, GamePanel.It.TimeT.text);
+        Assert.Equal(270, Angle(3, 1), 1);
 
         Do("click continueBtn", "wait 1");
         Assert.NotEqual(paused, GamePanel.It.TimeT.text);
