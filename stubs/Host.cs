@@ -27,8 +27,6 @@ namespace UnityEngine
         static string pendingScene;
         static bool loading;
         static Stopwatch clock;
-        static GameObject pressed;
-        static Vector2 pressPosition;
 
         public static string PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Game");
 
@@ -469,13 +467,13 @@ namespace UnityEngine
             }
             Vector2 start = target.transform.position;
             Vector2 last = start + way;
+            GameObject pressed = null;
             Frame(() =>
             {
                 Input.mouseDown = true;
                 var hits = new List<RaycastResult>();
                 EventSystem.current.RaycastAll(new PointerEventData(EventSystem.current) { position = start }, hits);
                 pressed = hits.Count > 0 ? hits[0].gameObject : null;
-                pressPosition = start;
                 FingersScript.Down(start);
             });
             RunSeconds(hold);
@@ -488,7 +486,7 @@ namespace UnityEngine
             Frame(() =>
             {
                 FingersScript.Up();
-                if (pressed && Math.Abs(last.x - pressPosition.x) + Math.Abs(last.y - pressPosition.y) < 10)
+                if (pressed && Math.Abs(last.x - start.x) + Math.Abs(last.y - start.y) < 10)
                 {
                     for (Transform t = pressed.transform; t != null; t = t.parent)
                     {
