@@ -92,7 +92,7 @@ public static class GameStart
         levelItem.gameObject.SetActive(false);
         select.LevelSelectItemPrefab = levelItem;
 
-        var setting = Make("SettingPanel", select.transform, 0, 0, 1080, 1920).AddComponent<GameSetting>();
+        var setting = MakeImage("SettingPanel", select.transform, 0, 0, 1080, 1920, true).gameObject.AddComponent<GameSetting>();
         setting.musicCloseToggle = MakeToggle("musicCloseToggle", setting.transform, -300, 300);
         setting.musicVolumeSlider = MakeSlider("musicVolumeSlider", setting.transform, 150, 300);
         setting.sfxCloseToggle = MakeToggle("sfxCloseToggle", setting.transform, -300, 100);
@@ -103,7 +103,7 @@ public static class GameStart
 
         Make("ItemFinger", canvas.transform, 0, 0, 0, 0).AddComponent<ItemFinger>();
 
-        var control = Make("MoveItemControlPanel", canvas.transform, 0, 0, 1080, 1920).AddComponent<MoveItemControlPanel>();
+        var control = MakeImage("MoveItemControlPanel", canvas.transform, 0, 0, 1080, 1920, true).gameObject.AddComponent<MoveItemControlPanel>();
         control.Center = Make("Center", control.transform, 0, 0, 600, 600).transform;
         control.closeBtn = MakeButton("closeBtn", control.Center, 200, 200);
         control.rotateBtn = MakeButton("rotateBtn", control.Center, 0, 0);
@@ -149,7 +149,7 @@ public static class GameStart
         editor.DefaultDragTog = MakeToggle("DefaultDragTog", panel, 100, -850);
         editor.DefaultMoveTog = MakeToggle("DefaultMoveTog", panel, 350, -850);
 
-        var itemPanel = Make("EditorItemPanel", canvas.transform, 0, 0, 1080, 1920).AddComponent<EditorItemPanel>();
+        var itemPanel = MakeImage("EditorItemPanel", canvas.transform, 0, 0, 1080, 1920, true).gameObject.AddComponent<EditorItemPanel>();
         itemPanel.Icon = MakeImage("Icon", itemPanel.transform, 0, 500, 200, 200, false);
         itemPanel.PointT = MakeText("PointT", itemPanel.transform, 0, 700);
         itemPanel.RotateT = MakeText("RotateT", itemPanel.transform, 0, 300);
@@ -169,7 +169,7 @@ public static class GameStart
         itemPanel.gameObject.SetActive(false);
         editor.EditorItemPanel = itemPanel;
 
-        var addPanel = Make("AddNewLevelPanel", canvas.transform, 0, 0, 1080, 1920).AddComponent<AddNewLevelPanel>();
+        var addPanel = MakeImage("AddNewLevelPanel", canvas.transform, 0, 0, 1080, 1920, true).gameObject.AddComponent<AddNewLevelPanel>();
         addPanel.widthDD = MakeDropdown("widthDD", addPanel.transform, -200, 200);
         addPanel.heightDD = MakeDropdown("heightDD", addPanel.transform, 200, 200);
         addPanel.OkBtn = MakeButton("OkBtn", addPanel.transform, -200, -200);

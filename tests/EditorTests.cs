@@ -14,8 +14,9 @@ public class EditorTests : Play
         Assert.Equal("LV1", Host.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
 
         Do("click LevelBtnPrefab(Clone)", "wait 0.1", "click EditoringItemPrefab(Clone)#8");
+        Do("wait 0.1", "click EditoringItemPrefab(Clone)#20");
         Assert.Equal("坐标   x=2:y=1", Object<EditorItemPanel>("EditorItemPanel").PointT.text);
-        Do("wait 0.1", "click ItemTypeToggles#5", "click RotateBtn", "click CanMoveTo", "click ApplyBtn", "wait 0.1");
+        Do("click ItemTypeToggles#5", "click RotateBtn", "click CanMoveTo", "click ApplyBtn", "wait 0.1");
         Do("click EditoringItemPrefab(Clone)#9", "wait 0.1", "click ItemTypeToggles#3", "click CancleBtn", "wait 0.1");
         Do("click UseDefaultTog", "click DefaultDragTog", "click EditoringItemPrefab(Clone)#10", "wait 0.1");
         Assert.True(Object<EditorItemPanel>("EditorItemPanel").CanDragTo.isOn);

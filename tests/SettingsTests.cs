@@ -8,7 +8,9 @@ public class SettingsTests : Play
     public void MuteAndVolumeAreAppliedSavedAndKeptAfterARestart()
     {
         OpenLevelSelect();
-        Do("click SettingBtn", "wait 0.1", "click musicCloseToggle", "set sfxVolumeSlider 0.5", "click ExitBtn", "wait 0.1");
+        Do("click SettingBtn", "wait 0.1", "click text#0", "wait 0.6");
+        Assert.False(GamePanel.It.ShowPanel.gameObject.activeSelf);
+        Do("click musicCloseToggle", "set sfxVolumeSlider 0.5", "click ExitBtn", "wait 0.1");
 
         var setting = LevelSelectPanel.It.SettingPanel.GetComponent<GameSetting>();
         Assert.Equal(0, setting.musicVolumeSlider.value);
