@@ -135,8 +135,7 @@ public static class GameStart
         editor.EnterItem = MakeImage("EnterItem", panel, 0, 600, 200, 100, true).rectTransform;
         editor.EditoringItemContent = Make("EditoringItemContent", panel, 0, -100, 1040, 1260).transform;
         editor.gridLayout = editor.EditoringItemContent.gameObject.AddComponent<GridLayoutGroup>();
-        var cell = Make("EditoringItemPrefab", panel, 0, 0, 200, 200).AddComponent<EditoringItem>();
-        cell.gameObject.AddComponent<Image>();
+        var cell = MakeImage("EditoringItemPrefab", panel, 0, 0, 200, 200, true).gameObject.AddComponent<EditoringItem>();
         cell.btn = cell.gameObject.AddComponent<Button>();
         cell.Icon = MakeImage("Icon", cell.transform, 0, 0, 200, 200, false);
         cell.NullTips = MakeText("NullTips", cell.transform, 0, 0, "空").gameObject;
@@ -184,8 +183,7 @@ public static class GameStart
     /// </summary>
     static ItemNew MakePipe(string name, Transform parent, bool raycastTarget)
     {
-        GameObject root = Make(name, parent, 0, 0, 200, 200);
-        root.AddComponent<Image>().raycastTarget = raycastTarget;
+        GameObject root = MakeImage(name, parent, 0, 0, 200, 200, raycastTarget).gameObject;
         var item = root.AddComponent<ItemNew>();
         item.CG = root.AddComponent<CanvasGroup>();
         Image icon = MakeImage("icon", root.transform, 0, 0, 200, 200, false);
