@@ -80,7 +80,8 @@ public class AudioPlayer : MonoBehaviour
             audio.loop = false;
             audio.clip = clip;
         
-            audio.lastTimePlayed = Time.time;
+            // A new clip counts as last played one length ago, so its first play is not held back.
+            audio.lastTimePlayed = -clip.length;
             // The throttle window equals the clip length, so one clip cannot overlap itself
             // through playSFXAtPosition.
             audio.MinTimeBetweenCall = clip.length;

@@ -195,9 +195,7 @@ public class EditorItemScene : MonoBehaviour
             EnterItem.anchoredPosition = new Vector2(0, EnterItem.anchoredPosition.y);
         }else
         {
-            // Uses cellW, not the square size, so it is off from the cells when height limits the
-            // size.
-            EnterItem.anchoredPosition = new Vector2(-cellW/2, EnterItem.anchoredPosition.y);
+            EnterItem.anchoredPosition = new Vector2(-size/2, EnterItem.anchoredPosition.y);
         }
         for (int y = 0; y < currentMapHeight; y++)
         {

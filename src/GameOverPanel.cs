@@ -43,9 +43,10 @@ public class GameOverPanel : MonoBehaviour
     public void GameOver(bool seccess)
     {
         gameObject.SetActive(true);
-        // The timer is recorded as the level's time whether or not seccess is true.
+        // The timer is recorded as the level's time only when seccess is true.
         TimeT.text = "用时：" + GamePanel.IntToTime((int)GamePanel.It.timer);
-        LevelSelectPanel.It.LevelSeccessTimeChange(GamePanel.It.currentLevel, (int)GamePanel.It.timer);
+        if (seccess)
+            LevelSelectPanel.It.LevelSeccessTimeChange(GamePanel.It.currentLevel, (int)GamePanel.It.timer);
         // Buttons stay disabled until the bounce ends, so nothing can be clicked mid-animation.
         // The reward ad is offered only after that.
         CG.interactable = false;

@@ -152,8 +152,9 @@ public class GamePanel : MonoBehaviour
             GlobalAudioPlayer.PlaySFX("victory_sound");
             GameOverPanel.GameOver(seccess);
             isGameover = true;
-            // This unlocks the level after the current one whatever value is passed in as seccess.
-            LevelSelectPanel.It.LevelUnlock(currentLevel + 1);
+            // Only a success unlocks the level after the current one.
+            if (seccess)
+                LevelSelectPanel.It.LevelUnlock(currentLevel + 1);
         }
     }
 

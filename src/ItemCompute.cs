@@ -73,8 +73,8 @@ public class ItemCompute : MonoBehaviour
         else
         {
             // For an even width the inlet is moved half a cell left to line up over the left
-            // middle column. It uses size, the width-based size, not the final cell size.
-            GamePanel.It.EnterItem.anchoredPosition = new Vector2(-size / 2, GamePanel.It.EnterItem.anchoredPosition.y);
+            // middle column.
+            GamePanel.It.EnterItem.anchoredPosition = new Vector2(-(int)finnalSize / 2, GamePanel.It.EnterItem.anchoredPosition.y);
         }
 
         //初始化Item集合

@@ -174,6 +174,8 @@ public class ItemNew : MonoBehaviour, IPointerClickHandler
 
     public void InitRotateCount(int _RotateCount)
     {
+        // A running turn is stopped first, so it cannot carry the icon past the reset.
+        currentTween?.Kill();
         ItemRotation = Quaternion.identity;
         rotateCount = 0;
         AddRotateCount(_RotateCount, false);
@@ -223,6 +225,7 @@ public class ItemNew : MonoBehaviour, IPointerClickHandler
     {
         SetItem(new AllMapData.ItemData());
         rotateCount = 0;
+        currentTween?.Kill();
         icon.transform.rotation = Quaternion.identity;
     }
     #endregion

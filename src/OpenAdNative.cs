@@ -80,6 +80,8 @@ public class OpenAdNative
 
     void SetRewardAd(RewardVideoAd ad)
     {
+        // An ad from an earlier load that also succeeded is disposed before it is replaced.
+        rewardAD?.Dispose();
         rewardAD = ad;
         rewardAD.SetRewardAdInteractionListener(new RewardAdInteractionListener());
     }
@@ -156,7 +158,7 @@ public class OpenAdNative
     /// </summary>
     public AndroidJavaObject GetActivity()
     {
-        AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        using AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         return activity;
     }

@@ -37,9 +37,10 @@ public sealed class RewardAdInteractionListener : IRewardAdInteractionListener
     {
         Debug.Log("verify:" + rewardVerify + " amount:" + rewardAmount +
                    " name:" + rewardName);
-        // The reward event fires whatever rewardVerify says, and is the only place the reward is
-        // granted.
-        OpenAdNative.OnRewardedAdReceivedRewardEvent?.Invoke();
+        // The reward event fires only when the reward is verified, and is the only place the
+        // reward is granted.
+        if (rewardVerify)
+            OpenAdNative.OnRewardedAdReceivedRewardEvent?.Invoke();
 
 
     }

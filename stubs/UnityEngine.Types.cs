@@ -267,7 +267,7 @@ namespace UnityEngine
         internal bool stopped;
     }
 
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         internal readonly string javaName;
 
@@ -279,6 +279,11 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Host.Print("[java] " + javaName + "." + methodName + "(" + string.Join(", ", args) + ")");
+        }
+
+        // No Java reference is held here, so there is nothing to release.
+        public void Dispose()
+        {
         }
     }
 

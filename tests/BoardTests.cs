@@ -56,6 +56,12 @@ public class BoardTests : Play
         Assert.Equal(180, Angle(3, 1), 1);
         Assert.True(Printed("[audio] pipe_rotate"));
         Assert.True(Cell(3, 1).Left && Cell(3, 1).Right);
+
+        Do("click " + CellName(3, 1), "wait 0.1");
+        Cell(3, 1).ChangeWith(Cell(2, 1));
+        Do("wait 0.3");
+        Assert.Equal((0f, 90f), (Angle(3, 1), Angle(2, 1)));
+        Assert.True(Cell(2, 1).Up && Cell(2, 1).Down);
     }
 
     [Fact]
@@ -112,6 +118,9 @@ public class BoardTests : Play
     public void GameOverPanelReplaysOrGoesBack()
     {
         OpenBuiltIn(3);
+        GamePanel.It.GameOver(false);
+        Do("wait 2", "click rePlayBtn");
+        Assert.Equal((false, 3), (PlayerPrefs.HasKey("Level3Time"), PlayerPrefs.GetInt("CurrentUnLockMaxLevel")));
         Do("click " + CellName(3, 1), "swipe " + CellName(4, 2) + " up", "wait 2", "click rePlayBtn");
         Assert.False(GamePanel.It.GameOverPanel.gameObject.activeSelf);
         Assert.Equal((270f, 5), (Angle(3, 1), Cell(4, 2).type));

@@ -70,7 +70,12 @@ public class ComponentTests : Play
     public void RewardedVideoReportsAndReloadsAndBannerCallbacksScheduleANewLoad()
     {
         Assert.True(OpenAdNative.It.IsRewardAdLoaded());
+        int rewards = 0;
+        OpenAdNative.OnRewardedAdReceivedRewardEvent = () => rewards++;
         OpenAdNative.It.ShowRewardAd();
+        new RewardAdInteractionListener().OnRewardVerify(false, 1, "奖励的名称");
+        OpenAdNative.OnRewardedAdReceivedRewardEvent = null;
+        Assert.Equal(1, rewards);
         Assert.Equal(new[] { "rewardVideoAd show", "rewardVideoAd complete", "verify:True amount:1 name:奖励的名称", "rewardVideoAd close" }, Host.Lines.Skip(2).Take(4));
         Host.Lines.Clear();
         OpenAdNative.It.ShowRewardAd();
@@ -108,11 +113,13 @@ public class ComponentTests : Play
         GlobalAudioPlayer.audioPlayer.sfxVolume = 0.5f;
         GlobalAudioPlayer.PlaySFX("pipe_move");
         GlobalAudioPlayer.PlaySFX("nothing");
+        GlobalAudioPlayer.PlaySFXAtPosition("pipe_change", Vector3.zero);
         GlobalAudioPlayer.PlayMusic("music_ingame");
         GlobalAudioPlayer.PlayMusic("music_ingame");
         Host.Frame();
 
         Assert.True(Printed("[audio] pipe_move volume 0.5"));
+        Assert.True(Printed("[audio] pipe_change volume 0.5"));
         Assert.True(Printed("no sfx found with name: nothing"));
         Assert.True(Printed("[audio] none volume 0.5"));
         Assert.Equal(2, CountPrinted("[audio] music_ingame volume 1 loop"));
