@@ -31,13 +31,11 @@ public class ItemCompute : MonoBehaviour
     {
         if (Items != null)
         {
-            for (int x = 0; x < raw; x++)
+            for (int y = 0; y < raw; y++)
             {
-                for (int y = 0; y < col; y++)
+                for (int x = 0; x < col; x++)
                 {
-                    // Rows and columns are swapped in the loop variables here, but Items is still
-                    // indexed [column, row].
-                    Destroy(Items[y, x].gameObject);
+                    Destroy(Items[x, y].gameObject);
                 }
             }
         }
@@ -51,11 +49,11 @@ public class ItemCompute : MonoBehaviour
         GamePanel.It.LevelTitleT.text = "LV" + level;
         // Cells are square and sized to fit the tighter axis: an 8x10 board gives min(130, 126) =
         // 126.
-        int size = 1040 / col;
-        int size2 = 1260 / raw;
+        int cellW = 1040 / col;
+        int cellH = 1260 / raw;
 
-        float finnalSize = Mathf.Min(size, size2);
-        Vector2 vec = new Vector2(finnalSize, finnalSize);
+        int size = Mathf.Min(cellW, cellH);
+        Vector2 vec = new Vector2(size, size);
         GamePanel.It.Content.GetComponent<GridLayoutGroup>().cellSize = vec;
         GamePanel.It.DragTipsItem.transform.GetComponent<RectTransform>().sizeDelta = vec;
         GamePanel.It.DragCurrentPosTipsItem.transform.GetComponent<RectTransform>().sizeDelta = vec;
@@ -74,23 +72,23 @@ public class ItemCompute : MonoBehaviour
         {
             // For an even width the inlet is moved half a cell left to line up over the left
             // middle column.
-            GamePanel.It.EnterItem.anchoredPosition = new Vector2(-(int)finnalSize / 2, GamePanel.It.EnterItem.anchoredPosition.y);
+            GamePanel.It.EnterItem.anchoredPosition = new Vector2(-size / 2, GamePanel.It.EnterItem.anchoredPosition.y);
         }
 
         //初始化Item集合
         Items = new ItemNew[col, raw];
-        for (int x = 0; x < raw; x++)
+        for (int y = 0; y < raw; y++)
         {
-            for (int y = 0; y < col; y++)
+            for (int x = 0; x < col; x++)
             {
                 //初始化方块生成方块，生成时重命名，生成后初始化并隐藏，初始物理信息。
                 var item = Instantiate(GamePanel.It.ItemNewPrefab, GamePanel.It.Content);
-                item.name = "col=" + y + "，raw=" + x;
-                Items[y, x] = item;
-                Items[y, x].Init(y, x);
+                item.name = "col=" + x + "，raw=" + y;
+                Items[x, y] = item;
+                Items[x, y].Init(x, y);
                 // Every cell starts as an empty tile, so cells left out of the level data stay
                 // type 0 and can be targets for sliding.
-                Items[y, x].SetItem(new AllMapData.ItemData());
+                Items[x, y].SetItem(new AllMapData.ItemData());
             }
         }
 
@@ -131,8 +129,7 @@ public class ItemCompute : MonoBehaviour
                 {
                     // Range(1, 4) with ints excludes 4, so a rotatable tile always ends 90, 180 or
                     // 270 degrees from its start, never where it was.
-                    int RotatAngle = UnityEngine.Random.Range(1, 4) ;
-                    Items[x, y].AddRotateCount(RotatAngle, false);
+                    Items[x, y].AddRotateCount(Random.Range(1, 4), false);
                 }
 
                 //需要移动的
