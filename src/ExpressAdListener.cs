@@ -8,12 +8,12 @@ public class ExpressAdListener : IExpressAdListener
     /// <summary>
     /// Callbacks supplied by the loader; either may be null, which the invokes allow.
     /// </summary>
-    private Action<List<ExpressAd>> OnSeccessAct;
+    private Action<List<ExpressAd>> OnSuccessAct;
     private Action<int, string> OnFailAct;
 
-    public ExpressAdListener(Action<List<ExpressAd>> seccessAct, Action<int, string> failAct)
+    public ExpressAdListener(Action<List<ExpressAd>> successAct, Action<int, string> failAct)
     {
-        OnSeccessAct = seccessAct;
+        OnSuccessAct = successAct;
         OnFailAct = failAct;
     }
 
@@ -27,6 +27,6 @@ public class ExpressAdListener : IExpressAdListener
     {
         Debug.LogError("加载banner广告成功 ");
         // The whole list from the SDK is passed on unchanged, even when empty.
-        OnSeccessAct?.Invoke(ads);
+        OnSuccessAct?.Invoke(ads);
     }
 }

@@ -39,14 +39,14 @@ public class GameOverPanel : MonoBehaviour
     /// <summary>
     /// 游戏结束
     /// </summary>
-    /// <param name="seccess"></param>
-    public void GameOver(bool seccess)
+    /// <param name="success"></param>
+    public void GameOver(bool success)
     {
         gameObject.SetActive(true);
-        // The timer is recorded as the level's time only when seccess is true.
+        // The timer is recorded as the level's time only when success is true.
         TimeT.text = "用时：" + GamePanel.IntToTime((int)GamePanel.It.timer);
-        if (seccess)
-            LevelSelectPanel.It.LevelSeccessTimeChange(GamePanel.It.currentLevel, (int)GamePanel.It.timer);
+        if (success)
+            LevelSelectPanel.It.LevelSuccessTimeChange(GamePanel.It.currentLevel, (int)GamePanel.It.timer);
         // Buttons stay disabled until the bounce ends, so nothing can be clicked mid-animation.
         // The reward ad is offered only after that.
         CG.interactable = false;

@@ -143,17 +143,17 @@ public class GamePanel : MonoBehaviour
         return timeStr;
     }
 
-    public void GameOver(bool seccess)
+    public void GameOver(bool success)
     {
         // Guide step 4 suppresses the win, so solving the tutorial board mid-guide neither opens
         // the result panel nor unlocks the next level.
         if (GuideManager.CurrentGuideStep != 4)
         {
             GlobalAudioPlayer.PlaySFX("victory_sound");
-            GameOverPanel.GameOver(seccess);
+            GameOverPanel.GameOver(success);
             isGameover = true;
             // Only a success unlocks the level after the current one.
-            if (seccess)
+            if (success)
                 LevelSelectPanel.It.LevelUnlock(currentLevel + 1);
         }
     }

@@ -358,7 +358,7 @@ public class ItemCompute : MonoBehaviour
 
         // The win check waits until the animation has finished; a Compute started meanwhile stops
         // this coroutine, and the check never runs.
-        if (Seccess())
+        if (Success())
         {
             GamePanel.It.GameOver(true);
         }
@@ -368,7 +368,7 @@ public class ItemCompute : MonoBehaviour
     /// 判定游戏结束
     /// </summary>
     /// <returns></returns>
-    bool Seccess()
+    bool Success()
     {
         for (int x = 0; x < col; x++)
         {

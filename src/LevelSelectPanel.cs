@@ -52,7 +52,7 @@ public class LevelSelectPanel : MonoBehaviour
 
     /// <summary>
     /// Items are built one per frame after a 0.4 second wait, so AllItems stays null until then and
-    /// LevelUnlock or LevelSeccessTimeChange called earlier would fail.
+    /// LevelUnlock or LevelSuccessTimeChange called earlier would fail.
     /// </summary>
     IEnumerator Start()
     {
@@ -88,7 +88,7 @@ public class LevelSelectPanel : MonoBehaviour
     }
 
     //关卡通关时间发生变更
-    public void LevelSeccessTimeChange(int level, int time)
+    public void LevelSuccessTimeChange(int level, int time)
     {
         string key = "Level" + level + "Time";
         int intTime = PlayerPrefs.GetInt(key, 999999);

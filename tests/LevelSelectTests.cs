@@ -51,8 +51,8 @@ public class LevelSelectTests : Play
     {
         OpenLevelSelect();
 
-        LevelSelectPanel.It.LevelSeccessTimeChange(2, 50);
-        LevelSelectPanel.It.LevelSeccessTimeChange(2, 80);
+        LevelSelectPanel.It.LevelSuccessTimeChange(2, 50);
+        LevelSelectPanel.It.LevelSuccessTimeChange(2, 80);
         LevelSelectPanel.It.LevelUnlock(9);
 
         Assert.Equal(50, PlayerPrefs.GetInt("Level2Time"));
