@@ -33,7 +33,7 @@ public class GuideManager : MonoBehaviour
     /// <summary>
     /// 是否拖拽水管
     /// </summary>
-    private bool isDarging = false;
+    private bool isDragging = false;
     /// <summary>
     /// 显示
     /// </summary>
@@ -197,13 +197,13 @@ public class GuideManager : MonoBehaviour
             if (GamePanel.It.DragTipsItem.gameObject.activeSelf)
             {
                 SetPosition(GamePanel.It.DragTipsItem);
-                isDarging = true;
+                isDragging = true;
             }
             else
             {
-                if (isDarging)
+                if (isDragging)
                 {
-                    isDarging = false;
+                    isDragging = false;
                     IEHelp.It.DelayRunAction(0.1f, () =>
                      {
                          SetPosition(GamePanel.It.ItemCompute.Items[2, 1]);

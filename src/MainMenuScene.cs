@@ -36,10 +36,10 @@ public class MainMenuScene : MonoBehaviour
             GlobalAudioPlayer.PlaySFX("btn_click");
         });
         GameSceneManager.OpenPanelAnim(CloseAnimTarget, null);
-        DontDestroyConponentAdd();
+        DontDestroyComponentAdd();
     }
 
-    private void DontDestroyConponentAdd()
+    private void DontDestroyComponentAdd()
     {
         OpenAdNative.It.LoadExpressBannerAd();
         
