@@ -59,18 +59,18 @@ public class EditorItemScene : MonoBehaviour
     {
         int newLevelIndex = AllLevelId.Count;
 
-        int newLevelIndex_next = 0;
+        int newLevelId = 0;
         if (AllLevelId.Count > 0)
         {
             // The next id is one more than the last entry, not the largest; e.g. ids [0, 1, 2]
             // give 3.
-            newLevelIndex_next = AllLevelId[AllLevelId.Count - 1] + 1;
+            newLevelId = AllLevelId[AllLevelId.Count - 1] + 1;
         }
-        AllLevelId.Add(newLevelIndex_next);
+        AllLevelId.Add(newLevelId);
 
         CreateLevelListBtnUI(newLevelIndex);
         SaveLevelList();
-        string _path = "LevelData/Level" + newLevelIndex_next + ".json";
+        string _path = "LevelData/Level" + newLevelId + ".json";
         FileHelper.CreateFileInPersistentData(_path);
         JsonData newLevelData = new JsonData();
         newLevelData["width"] = width;

@@ -12,8 +12,8 @@ public class ItemFinger : MonoBehaviour
     private SwipeGestureRecognizer swipeGesture;
     private LongPressGestureRecognizer longPressGesture;
     private TapGestureRecognizer tapGestureRecognizer;
-    private ItemNew swipeTransf;
-    private ItemNew draggingTransf;
+    private ItemNew swipeItem;
+    private ItemNew draggingItem;
     private Vector3 dragPointOffset;
 
     private void Start()
@@ -73,22 +73,22 @@ public class ItemFinger : MonoBehaviour
         {
             if(results[0].gameObject.GetComponent<ItemNew>() != null)
             {
-                swipeTransf = results[0].gameObject.GetComponent<ItemNew>();
+                swipeItem = results[0].gameObject.GetComponent<ItemNew>();
             }
             else
             {
-                swipeTransf = null;
+                swipeItem = null;
             }
         }else
         {
-            swipeTransf = null;
+            swipeItem = null;
         }
 
-        if(swipeTransf!=null)
+        if(swipeItem!=null)
         {
             // Reads the field swipeGesture rather than the parameter; both are the same recognizer
             // here.
-            swipeTransf.MoveDir(swipeGesture.EndDirection);
+            swipeItem.MoveDir(swipeGesture.EndDirection);
         }
     }
     #endregion
@@ -138,25 +138,25 @@ public class ItemFinger : MonoBehaviour
         {
             if (results[0].gameObject.GetComponent<ItemNew>() != null)
             {
-                draggingTransf = results[0].gameObject.GetComponent<ItemNew>();
-                draggingTransf.OnBeginDrag(eventData);
+                draggingItem = results[0].gameObject.GetComponent<ItemNew>();
+                draggingItem.OnBeginDrag(eventData);
             }
             else
             {
-                draggingTransf = null;
+                draggingItem = null;
                 longPressGesture.Reset();
             }
         }
         else
         {
-            draggingTransf = null;
+            draggingItem = null;
             longPressGesture.Reset();
         }
     }
     private void DragTo(float screenX, float screenY)
     {
         // A press that started off a piece leaves the target null, so moves are ignored.
-        if(draggingTransf==null)
+        if(draggingItem==null)
         {
             return;
         }
@@ -164,15 +164,15 @@ public class ItemFinger : MonoBehaviour
         {
             position = new Vector2(screenX, screenY)
         };
-        draggingTransf.OnDrag(eventData);
+        draggingItem.OnDrag(eventData);
     }
 
     /// <summary>
-    /// draggingTransf is not cleared here, so it stays set until the next BeginDrag replaces it.
+    /// draggingItem is not cleared here, so it stays set until the next BeginDrag replaces it.
     /// </summary>
     private void EndDrag(float screenX, float screenY)
     {
-        if (draggingTransf == null)
+        if (draggingItem == null)
         {
             return;
         }
@@ -181,7 +181,7 @@ public class ItemFinger : MonoBehaviour
         {
             position = new Vector2(screenX, screenY)
         };
-        draggingTransf.OnEndDrag(eventData);
+        draggingItem.OnEndDrag(eventData);
     }
     #endregion
 

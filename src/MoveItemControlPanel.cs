@@ -73,10 +73,10 @@ public class MoveItemControlPanel : MonoBehaviour
             downBtn.gameObject.SetActive(false);
 
         // The panel stays hidden when no move is possible, even if rotation is allowed.
-        bool h = upBtn.gameObject.activeSelf || rightBtn.gameObject.activeSelf || leftBtn.gameObject.activeSelf || downBtn.gameObject.activeSelf;
+        bool canMove = upBtn.gameObject.activeSelf || rightBtn.gameObject.activeSelf || leftBtn.gameObject.activeSelf || downBtn.gameObject.activeSelf;
         Center.position = target.transform.position;
-        gameObject.SetActive(h);
-        return h;
+        gameObject.SetActive(canMove);
+        return canMove;
     }
 
     public void ItemMoveAnim(ItemNew target, ItemNew dest)
