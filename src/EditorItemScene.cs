@@ -122,8 +122,7 @@ public class EditorItemScene : MonoBehaviour
     {
         AllLevelId = new List<int>();
         string _path = "LevelData/AllLevel.json";
-        string result = "";
-        result = FileHelper.ReadFileOrCreat(_path);
+        string result = FileHelper.ReadFileOrCreat(_path);
         // An empty or just-created list file leaves AllLevelId empty.
         if (result != "")
         {

@@ -19,8 +19,7 @@ public class IEHelp : MonoBehaviour
         {
             if (_it == null)
             {
-                GameObject _Object = new GameObject("IEHelp");
-                _it = _Object.AddComponent<IEHelp>();
+                _it = new GameObject("IEHelp").AddComponent<IEHelp>();
             }
             return _it;
         }

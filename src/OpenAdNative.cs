@@ -159,7 +159,6 @@ public class OpenAdNative
     public AndroidJavaObject GetActivity()
     {
         using AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject activity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-        return activity;
+        return UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
     }
 }
